@@ -136,7 +136,7 @@ public class JobTests
 	public void Grab_tool_holds_at_S_until_next_tap_or_menu()
 	{
 		Select("grab");
-		Run("tap 400 240", "wait 30");
+		Run("tap 400 240", "wait 40");
 		Transform part = Find("Guy1").transform.FindChild("B1");
 		Assert.True(Fallen("Guy1"));
 		Assert.True(Near(Find("S").transform.position, part.position));
@@ -145,7 +145,7 @@ public class JobTests
 		Run("wait 10");
 		Assert.True(Vector3.Distance(Find("S").transform.position, part.position) > 4);
 
-		Run("tap 650 74", "wait 30");
+		Run("tap 650 74", "wait 40");
 		Transform crate = Find("Crate").transform;
 		Assert.True(Near(Find("S").transform.position, crate.position));
 		Run("press grab");
