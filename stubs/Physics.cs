@@ -63,19 +63,20 @@ namespace UnityEngine
 		/// <summary>Distance from a point to this box; zero inside.</summary>
 		internal float Gap(Vector3 point)
 		{
-			Vector3 outside = Vector3.zero;
+			Vector3 outside = Vector3.zero, min = Min, max = Max;
 			for (int i = 0; i < 3; i++)
 			{
-				outside[i] = Math.Max(0, Math.Max(Min[i] - point[i], point[i] - Max[i]));
+				outside[i] = Math.Max(0, Math.Max(min[i] - point[i], point[i] - max[i]));
 			}
 			return outside.magnitude;
 		}
 
 		internal bool Overlaps(Collider other)
 		{
+			Vector3 min = Min, max = Max, otherMin = other.Min, otherMax = other.Max;
 			for (int i = 0; i < 3; i++)
 			{
-				if (Min[i] >= other.Max[i] || other.Min[i] >= Max[i])
+				if (min[i] >= otherMax[i] || otherMin[i] >= max[i])
 				{
 					return false;
 				}
@@ -140,20 +141,21 @@ namespace UnityEngine
 			float nearest = float.MaxValue;
 			foreach (Collider c in Colliders().Where(c => c.Gap(ray.origin) > 0))
 			{
+				Vector3 min = c.Min, max = c.Max;
 				float enter = 0, exit = float.MaxValue;
 				int face = -1;
 				for (int i = 0; i < 3; i++)
 				{
 					if (ray.direction[i] == 0)
 					{
-						if (ray.origin[i] < c.Min[i] || ray.origin[i] > c.Max[i])
+						if (ray.origin[i] < min[i] || ray.origin[i] > max[i])
 						{
 							exit = -1;
 						}
 						continue;
 					}
-					float a = (c.Min[i] - ray.origin[i]) / ray.direction[i];
-					float b = (c.Max[i] - ray.origin[i]) / ray.direction[i];
+					float a = (min[i] - ray.origin[i]) / ray.direction[i];
+					float b = (max[i] - ray.origin[i]) / ray.direction[i];
 					if (Math.Min(a, b) > enter)
 					{
 						enter = Math.Min(a, b);
