@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using ChartboostSDK;
@@ -874,9 +875,11 @@ public class firstPersonCtrl : MonoBehaviour
 				{
 						if (savedBlocks < currBlocks.Length)
 						{
-								// Saved form is the position as Vector3.ToString, for example
-								// "(1.0, 2.0, 3.0)", then a type digit: 1 brick, 2 wood, 3 neon.
-								string blockST = currBlocks[savedBlocks].transform.position.ToString();
+								// Saved form is the position in full, with "." as the decimal point
+								// whatever the device's culture, for example "(1, 2.25, 3)", then a
+								// type digit: 1 brick, 2 wood, 3 neon.
+								Vector3 savePos = currBlocks[savedBlocks].transform.position;
+								string blockST = string.Format(CultureInfo.InvariantCulture, "({0:R}, {1:R}, {2:R})", savePos.x, savePos.y, savePos.z);
 					
 								// The type is found by texture name; a block matching none of the
 								// three is saved with no digit.
@@ -933,11 +936,10 @@ public class firstPersonCtrl : MonoBehaviour
 										// field.
 										string[] splitST = blockST.Split(charFilter);
 										Vector3 blockPos = Vector3.zero;
-										// float.Parse uses the current culture, as ToString did
-										// when saving.
-										blockPos.x = float.Parse(splitST[1]);
-										blockPos.y = float.Parse(splitST[2]);
-										blockPos.z = float.Parse(splitST[3]);
+										// Read with the invariant culture the save wrote in.
+										blockPos.x = float.Parse(splitST[1], CultureInfo.InvariantCulture);
+										blockPos.y = float.Parse(splitST[2], CultureInfo.InvariantCulture);
+										blockPos.z = float.Parse(splitST[3], CultureInfo.InvariantCulture);
 					
 										float isWhat = float.Parse(splitST[4]);
 					

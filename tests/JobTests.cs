@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -208,19 +209,31 @@ public class JobTests
 	[Fact]
 	public void Save_stores_blocks_one_a_frame_and_load_rebuilds_them()
 	{
-		Select("brick");
-		Run("tap 400 100", "tap 400 100");
-		Vector3 first = Find("Brick(Clone)").transform.position;
-		Run("press brick", "press save", "wait 1");
-		Assert.Equal("(0.0, 0.5, 4.5)1", PlayerPrefs.GetString("Block0", ""));
-		Run("wait 20");
-		Assert.Equal(2, PlayerPrefs.GetInt("SavedBlocks", 0));
-		Run("tap 400 100", "press brick", "press load", "wait 1");
-		Assert.Single(Find("BlockHolder").transform.GetComponentsInChildren<BoxCollider>());
-		Run("wait 20");
-		Transform[] blocks = Find("BlockHolder").transform.GetComponentsInChildren<BoxCollider>().Select(b => b.transform).ToArray();
-		Assert.Equal(2, blocks.Length);
-		Assert.True(Vector3.Distance(first, blocks[0].position) < 0.1f);
+		// A device whose culture writes decimals with a comma.
+		CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		CultureInfo before = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = comma;
+		try
+		{
+			Select("brick");
+			Run("tap 400 100", "tap 400 100");
+			Vector3 first = Find("Brick(Clone)").transform.position;
+			Run("press brick", "press save", "wait 1");
+			Assert.Equal("(0, 0.5, 4.453845)1", PlayerPrefs.GetString("Block0", ""));
+			Run("wait 20");
+			Assert.Equal(2, PlayerPrefs.GetInt("SavedBlocks", 0));
+			Run("tap 400 100", "press brick", "press load", "wait 1");
+			Assert.Single(Find("BlockHolder").transform.GetComponentsInChildren<BoxCollider>());
+			Run("wait 20");
+			Transform[] blocks = Find("BlockHolder").transform.GetComponentsInChildren<BoxCollider>().Select(b => b.transform).ToArray();
+			Assert.Equal(2, blocks.Length);
+			Assert.True(Vector3.Distance(first, blocks[0].position) < 0.1f);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = before;
+		}
 	}
 
 	[Fact]
