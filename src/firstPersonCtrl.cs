@@ -339,7 +339,7 @@ public class firstPersonCtrl : MonoBehaviour
 																				hit.collider.GetComponent<playerCtrl>().SendMessage("Ragdoll");
 																				// After a character is turned into a ragdoll, a new
 																				// ray picks the ragdoll part now under the pointer.
-																				Ray ray1 = Cam.ScreenPointToRay(Input.mousePosition);
+																				Ray ray1 = Cam.ScreenPointToRay(touch.position);
 																				RaycastHit hit1;
 									
 																				Physics.Raycast(ray1, out hit1);
