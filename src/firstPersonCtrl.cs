@@ -433,12 +433,14 @@ public class firstPersonCtrl : MonoBehaviour
 												}
 										}
 									}
-			
-									if (touch.fingerId == rotFinger)
-									{
-											rotFinger = -1;
-									}
 						}
+				}
+			
+				// The look finger is let go when it lifts or is cancelled, also while the menu
+				// settles.
+				if ((touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) && touch.fingerId == rotFinger)
+				{
+						rotFinger = -1;
 				}
 		}
 		

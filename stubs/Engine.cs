@@ -83,7 +83,7 @@ namespace UnityEngine
 		public static float time => frames * 0.02f;
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended }
+	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
 	public struct Touch
 	{
