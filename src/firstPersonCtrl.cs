@@ -33,12 +33,12 @@ public class firstPersonCtrl : MonoBehaviour
 		public nadoCtrl Nado;
 		public GameObject Box;
 	
-		private GameObject GC;
+		private GameObject GroundCheck;
 		private bool Grounded;
 		private LayerMask Grnd;
 		private bool Boosted;
 		private Rigidbody Grabbed;
-		private GameObject S;
+		private GameObject HoldPoint;
 	
 		public AudioClip Woosh;
 		public AudioClip Kick;
@@ -72,7 +72,7 @@ public class firstPersonCtrl : MonoBehaviour
 		public GameObject clayButton;
 		private GameObject blok;
 
-		private GameObject CharFab;
+		private GameObject ChartboostObject;
 		
 		void Start () 
 		{
@@ -85,14 +85,14 @@ public class firstPersonCtrl : MonoBehaviour
 				// slot it leaves.
 				sSpot = ragButton.transform.position;
 				currButt = ragButton;
-				GC = transform.FindChild("GC").gameObject;
-				S = Cam.transform.FindChild("S").gameObject;
+				GroundCheck = transform.FindChild("GC").gameObject;
+				HoldPoint = Cam.transform.FindChild("S").gameObject;
 				// Number of blocks stored by the last save, needed to know how many "Block" keys
 				// to read back on load.
 				savedBlocks = PlayerPrefs.GetInt("SavedBlocks", 0);
 				Buttons();
 			
-				CharFab = GameObject.Find("Chartboost");
+				ChartboostObject = GameObject.Find("Chartboost");
 			
 				Chartboost.cacheInterstitial(CBLocation.Default);
 		}
@@ -123,19 +123,19 @@ public class firstPersonCtrl : MonoBehaviour
 		/// </summary>
 		void didDismissInterstitial(CBLocation location)
 		{
-				Destroy(CharFab);
+				Destroy(ChartboostObject);
 				Application.LoadLevel(0);
 		}
 
 		void didCloseInterstitial(CBLocation location)
 		{
-				Destroy(CharFab);
+				Destroy(ChartboostObject);
 				Application.LoadLevel(0);
 		}
 
 		void didClickInterstitial(CBLocation location)
 		{
-				Destroy(CharFab);
+				Destroy(ChartboostObject);
 				Application.LoadLevel(0);
 		}
 		
@@ -154,9 +154,9 @@ public class firstPersonCtrl : MonoBehaviour
 	
 				if (Grabbed != null)
 				{
-						// Pulls the held body toward the hold point S; velocity is ten times the
+						// Pulls the held body toward the hold point; velocity is ten times the
 						// gap, so a 1 unit gap gives 10 units per second.
-						Grabbed.velocity = (S.transform.position - Grabbed.transform.position) * 10f;
+						Grabbed.velocity = (HoldPoint.transform.position - Grabbed.transform.position) * 10f;
 				}
 	
 				if (Input.touchCount > 0)
@@ -176,14 +176,14 @@ public class firstPersonCtrl : MonoBehaviour
 				RB.AddForce(transform.forward * V * 150f);
 				RB.AddForce(transform.right * H * 150f);
 		
-				Grounded = Physics.CheckSphere(GC.transform.position, 0.2f, Grnd);
+				Grounded = Physics.CheckSphere(GroundCheck.transform.position, 0.2f, Grnd);
 		}
 	
 		
 	
-		void CheckFinger(int F)
+		void CheckFinger(int index)
 		{
-				Touch touch = Input.GetTouch(F);
+				Touch touch = Input.GetTouch(index);
 	
 				// Touches owned by the joystick, and all touches while the menu is settling, are
 				// skipped.
@@ -339,14 +339,14 @@ public class firstPersonCtrl : MonoBehaviour
 																				hit.collider.GetComponent<playerCtrl>().SendMessage("Ragdoll");
 																				// After a character is turned into a ragdoll, a new
 																				// ray picks the ragdoll part now under the pointer.
-																				Ray ray1 = Cam.ScreenPointToRay(touch.position);
-																				RaycastHit hit1;
+																				Ray ragRay = Cam.ScreenPointToRay(touch.position);
+																				RaycastHit ragHit;
 									
-																				Physics.Raycast(ray1, out hit1);
+																				Physics.Raycast(ragRay, out ragHit);
 									
-																				if (hit1.collider && hit1.collider.tag == "Rag")
+																				if (ragHit.collider && ragHit.collider.tag == "Rag")
 																				{
-																						Grabbed = hit1.collider.GetComponent<Rigidbody>();
+																						Grabbed = ragHit.collider.GetComponent<Rigidbody>();
 																				}
 																		}
 					
@@ -462,7 +462,7 @@ public class firstPersonCtrl : MonoBehaviour
 		
 				if (!Chartboost.hasInterstitial(CBLocation.Default))
 				{
-						Destroy(CharFab);
+						Destroy(ChartboostObject);
 						Application.LoadLevel(0);
 				}
 		}
@@ -943,24 +943,24 @@ public class firstPersonCtrl : MonoBehaviour
 										blockPos.y = float.Parse(splitST[2], CultureInfo.InvariantCulture);
 										blockPos.z = float.Parse(splitST[3], CultureInfo.InvariantCulture);
 					
-										float isWhat = float.Parse(splitST[4]);
+										float blockType = float.Parse(splitST[4]);
 					
-										if (isWhat == 1)
+										if (blockType == 1)
 										{
 												GameObject newBlock = (GameObject)Instantiate(brickFab, blockPos, Quaternion.identity);
 												newBlock.transform.parent = BlockHolder.transform;
 										}
 					
-										if (isWhat == 2)
+										if (blockType == 2)
 										{
-												GameObject newBlock2 = (GameObject)Instantiate(woodFab, blockPos, Quaternion.identity);
-												newBlock2.transform.parent = BlockHolder.transform;
+												GameObject newBlock = (GameObject)Instantiate(woodFab, blockPos, Quaternion.identity);
+												newBlock.transform.parent = BlockHolder.transform;
 										}
 					
-										if (isWhat == 3)
+										if (blockType == 3)
 										{
-												GameObject newBlock3 = (GameObject)Instantiate(neonFab, blockPos, Quaternion.identity);
-												newBlock3.transform.parent = BlockHolder.transform;
+												GameObject newBlock = (GameObject)Instantiate(neonFab, blockPos, Quaternion.identity);
+												newBlock.transform.parent = BlockHolder.transform;
 										}
 					
 										Blocks ++;
