@@ -296,7 +296,7 @@ public class firstPersonCtrl : MonoBehaviour
 					
 																// Push affects bodies within 2 units of a point 2
 																// units ahead of the player.
-																Collider[] hitItems = (Physics.OverlapSphere(transform.position + (transform.forward * 2f), 2f));
+																Collider[] hitItems = Physics.OverlapSphere(transform.position + transform.forward * 2f, 2f);
 					
 																for (int i = 0; i < hitItems.Length; i++)
 																{
@@ -378,7 +378,7 @@ public class firstPersonCtrl : MonoBehaviour
 					
 																if (hit.collider.tag == "Block")
 																{
-																		blok = (GameObject)Instantiate(neonFab, new Vector3(hit.point.x, hit.point.y, hit.point.z), Quaternion.identity);
+																		blok = (GameObject)Instantiate(neonFab, hit.point, Quaternion.identity);
 																		blok.transform.rotation = hit.collider.transform.rotation;
 																		blok.transform.position = hit.collider.transform.position + hit.normal;
 																}
@@ -395,7 +395,7 @@ public class firstPersonCtrl : MonoBehaviour
 					
 																if (hit.collider.tag == "Block")
 																{
-																		blok = (GameObject)Instantiate(brickFab, new Vector3(hit.point.x, hit.point.y, hit.point.z), Quaternion.identity);
+																		blok = (GameObject)Instantiate(brickFab, hit.point, Quaternion.identity);
 																		blok.transform.rotation = hit.collider.transform.rotation;
 																		blok.transform.position = hit.collider.transform.position + hit.normal;
 																}
@@ -412,7 +412,7 @@ public class firstPersonCtrl : MonoBehaviour
 					
 																if (hit.collider.tag == "Block")
 																{
-																		blok = (GameObject)Instantiate(woodFab, new Vector3(hit.point.x, hit.point.y, hit.point.z), Quaternion.identity);
+																		blok = (GameObject)Instantiate(woodFab, hit.point, Quaternion.identity);
 																		blok.transform.rotation = hit.collider.transform.rotation;
 																		blok.transform.position = hit.collider.transform.position + hit.normal;
 																}
