@@ -320,21 +320,21 @@ public class playerCtrl : MonoBehaviour
     }
 
 
-    void OnCollisionEnter(Collision C)
+    void OnCollisionEnter(Collision collision)
     {
         // Any impact with relative speed above 2 turns the townsperson into a ragdoll.
-        if (C.relativeVelocity.magnitude > 2)
+        if (collision.relativeVelocity.magnitude > 2)
         {
             Ragdoll();
         }
     }
 
-    void OnTriggerEnter(Collider C)
+    void OnTriggerEnter(Collider other)
     {
-        if (C.tag == "Nado")
+        if (other.tag == "Nado")
         {
             // Stored before NRagdoll, which uses it as the blast origin.
-            KillerSpot = C.transform.position;
+            KillerSpot = other.transform.position;
             NRagdoll();
         }
     }
