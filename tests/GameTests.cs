@@ -9,16 +9,16 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Each job of the game, through the level that the host builds and the commands it reads. From
+/// What the game does, through the level that the host builds and the commands it reads. From
 /// the player's eye: (400, 100) is the ground ahead, (400, 240) the townsperson Guy1, (650, 74)
 /// the crate, (120, 340) the wall tagged Nope and (400, 400) the empty sky.
 /// </summary>
-public class JobTests
+public class GameTests
 {
 	readonly StringWriter output = new StringWriter();
 	string tool = "rag";
 
-	public JobTests()
+	public GameTests()
 	{
 		Console.SetOut(output);
 		Host.Start();
